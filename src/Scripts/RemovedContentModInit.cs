@@ -1,6 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
 using BepInEx;
-using BepInEx.Configuration;
 using UnityEngine;
 using UFoxLib;
 
