@@ -171,7 +171,7 @@ namespace RemovedContentMod
                 {
                     unitEffectBase = UnityEngine.Object.Instantiate<UnitEffectBase>(addToSelf, self.transform.root);
                     unitEffectBase.transform.SetPositionAndRotation(self.transform.position, Quaternion.LookRotation(self.data.mainRig.position));
-                    addToSelf.DoEffect();
+                    unitEffectBase.DoEffect();
                 }
                 else
                 {
@@ -195,7 +195,7 @@ namespace RemovedContentMod
             {
                 unitEffectBase = UnityEngine.Object.Instantiate<UnitEffectBase>(addToTarg, target.transform.root);
                 unitEffectBase.transform.SetPositionAndRotation(target.transform.position, Quaternion.LookRotation(target.mainRig.position));
-                addToTarg.DoEffect();
+                unitEffectBase.DoEffect();
             }
             else
             {
