@@ -30,16 +30,15 @@ namespace RemovedContentMod
         }
         private void StartAction()
         {
-            TextMeshPro tmproTemp = tmpro;
             switch (m_messageType)
             {
                 case MessageType.Self:
                     int selfIndex = UnityEngine.Random.Range(0, messagesSelf.Length);
-                    tmproTemp.text = messagesSelf[selfIndex];
+                    tmpro.text = messagesSelf[selfIndex];
                     break;
                 case MessageType.Target:
                     int targetIndex = UnityEngine.Random.Range(0, messagesTarg.Length);
-                    tmproTemp.text = messagesTarg[targetIndex];
+                    tmpro.text = messagesTarg[targetIndex];
                     break;
             }
         }

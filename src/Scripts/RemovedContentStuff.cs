@@ -67,8 +67,7 @@ namespace RemovedContentMod
                         teamHolder.SwitchTeam();
                     }
                     component.gravity = 0f;
-                    var tempVelocity = component.velocity;
-                    component.velocity = Vector3.Lerp(tempVelocity, Vector3.zero, Time.deltaTime * 8f);
+                    component.velocity = Vector3.Lerp(component.velocity, Vector3.zero, Time.deltaTime * 8f);
                     var magnetScript = component.gameObject.AddComponent<MoveTransformMagnetTag>();
                     magnetScript.m_targetPos = targetPosition;
                     magnetScript.m_force = force;
