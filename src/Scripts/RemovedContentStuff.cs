@@ -59,16 +59,16 @@ namespace RemovedContentMod
             }
             else
             {
-                var component = projectile.GetComponent<MoveTransform>();
+                var moveTransform = projectile.GetComponent<MoveTransform>();
                 var teamHolder = projectile.GetComponent<TeamHolder>();
-                if (component && component.gameObject.GetComponent<MoveTransformMagnetTag>() == null) {
+                if (moveTransform && moveTransform.gameObject.GetComponent<MoveTransformMagnetTag>() == null) {
                     if (teamHolder)
                     {
                         teamHolder.SwitchTeam();
                     }
-                    component.gravity = 0f;
-                    component.velocity = Vector3.Lerp(component.velocity, Vector3.zero, Time.deltaTime * 8f);
-                    var magnetScript = component.gameObject.AddComponent<MoveTransformMagnetTag>();
+                    moveTransform.gravity = 0f;
+                    moveTransform.velocity = Vector3.Lerp(moveTransform.velocity, Vector3.zero, Time.deltaTime * 8f);
+                    var magnetScript = moveTransform.gameObject.AddComponent<MoveTransformMagnetTag>();
                     magnetScript.m_targetPos = targetPosition;
                     magnetScript.m_force = force;
                     magnetScript.forceOverTime = m_forceOverTime;
