@@ -59,7 +59,7 @@ namespace RemovedContentMod
                 List<UnitBlueprint> secretsList = new List<UnitBlueprint>();
                 List<UnitBlueprint> database_unitBlueprints = database.GetAllUnitBlueprints().ToList();
                 var faction_pirate = database.GetAllFactions().ToList().Find(x => x.Entity.Name == "FACTION_PIRATE");
-                pirateList.AddRange(faction_pirate.Units.ToList());
+                pirateList.AddRange(faction_pirate.Units);
 
                 UnitBlueprint blackBeardSecret = database_unitBlueprints.Find(x => x.Entity.Name == "UNIT_SECRET_BLACKBEARD");
                 secretsList.Add(blackBeardSecret);
@@ -70,8 +70,8 @@ namespace RemovedContentMod
                 UnitBlueprint secretcannon = database_unitBlueprints.Find(x => x.Entity.Name == "UNIT_SECRET_BOMBCANNON");
                 secretsList.Add(secretcannon);
 
-                pirateList.AddRange(secretsList.ToList());
-                unitSpawner.units = pirateList.ToList();
+                pirateList.AddRange(secretsList);
+                unitSpawner.units = pirateList;
             }
 
             UFoxLib.ObletixModUtilities.AddUnitCreatorPass(database, modDatabase);
